@@ -1,0 +1,7 @@
+namespace LocationAddressApp.Models
+{
+    public class ErrorViewModel
+    {
+        public string RequestId { get; set; }
+    }
+}
