@@ -86,13 +86,13 @@ namespace LocationAddressApp.Tests
         }
 
         [Fact]
-        public async Task ServiceDownStillRendersThePostedNumber()
+        public async Task ServiceDownShowsNotFoundForThePostedNumber()
         {
             _service.Stop();
             string page = await LookUp("found");
             Assert.Contains("value=\"found\"", page);
             Assert.DoesNotContain("<table>", page);
-            Assert.DoesNotContain("No parcel was found", page);
+            Assert.Contains("No parcel was found for found", page);
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace LocationAddressApp.Controllers
 
                     // The parcel number is appended directly to the configured base URL, so that
                     // URL must end where the number belongs.
-                    string url = ac.WebApiUrl.ToString() + pj.ApnNo.ToString();
+                    string url = ac.WebApiUrl.ToString() + pj.ApnNo?.ToString();
                     HttpResponseMessage response = await httpClient.GetAsync(url);
 
                     // Send API request and get response
@@ -130,9 +130,10 @@ namespace LocationAddressApp.Controllers
                 }
                 catch (Exception ex)
                 {
-                    // On any exception ResultFlag keeps whatever value was posted, and the page
-                    // still renders with the form data.
+                    // On any exception the parcel counts as not found, and the page still renders
+                    // with the form data.
                     Console.WriteLine("Error: " + ex.Message);
+                    pj.ResultFlag = "N";
                 }
             }
 
