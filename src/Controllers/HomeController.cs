@@ -57,7 +57,7 @@ namespace LocationAddressApp.Controllers
 
                     // The parcel number is appended directly to the configured base URL, so that
                     // URL must end where the number belongs.
-                    string url = ac.WebApiUrl.ToString() + pj.ApnNo?.ToString();
+                    string url = ac.WebApiUrl + pj.ApnNo;
                     HttpResponseMessage response = await httpClient.GetAsync(url);
 
                     // Send API request and get response
