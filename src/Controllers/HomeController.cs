@@ -65,8 +65,7 @@ namespace LocationAddressApp.Controllers
                     if (response.IsSuccessStatusCode)
                     {
                         // Parse API response as JObject
-                        string content;
-                        content = await response.Content.ReadAsStringAsync();
+                        string content = await response.Content.ReadAsStringAsync();
                         // Collapses the sequence :": into ": in the raw text before parsing, and
                         // the altered text is what gets shown as APIResponse.
                         content = content.Replace(":\":", "\":");
